@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class inputstate : MonoBehaviour
+{
+    /// <summary>
+    /// Public parameterless void methods can be bound to UI events in the Inspector.
+    /// </summary>
+    public void ButtonM()
+    {
+    }
+    public void AccelerationM()
+    {
+    }
+}
