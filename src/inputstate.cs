@@ -7,8 +7,10 @@ public class inputstate : MonoBehaviour
     /// </summary>
     public void ButtonM()
     {
+        PlayerPrefs.SetString("Input", "Button");
     }
     public void AccelerationM()
     {
+        PlayerPrefs.SetString("Input", "Acceleration");
     }
 }
