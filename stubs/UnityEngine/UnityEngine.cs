@@ -148,7 +148,7 @@ namespace UnityEngine {
         public static void Frame() {
             Begin();
             foreach (MonoBehaviour b in MonoBehaviour.live.ToArray()) {
-                if (!b.destroyed && !b.gameObject.destroyed) Call(b, "Update");
+                if (MonoBehaviour.live.Contains(b)) Call(b, "Update");
             }
             foreach (MonoBehaviour b in MonoBehaviour.live.ToArray()) b.StepCoroutines();
             SceneManager.Activate();
