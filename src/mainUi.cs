@@ -71,7 +71,7 @@ public class mainUi : MonoBehaviour {
             soundText.text = "Sound Off";
         }
        
-        priviewsAndCoins();
+        showPreviews();
     }
 	
 	void Update () {
@@ -136,7 +136,7 @@ public class mainUi : MonoBehaviour {
 
         // Track 1 is always selectable and has no purchase check.
         PlayerPrefs.SetInt("Track", 1);
-        priviewsAndCoins();
+        showPreviews();
     }
 
     public void Track2() {
@@ -146,7 +146,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("TrackBuy2", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Track", 2);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -159,7 +159,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("TrackBuy3", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Track", 3);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -170,7 +170,7 @@ public class mainUi : MonoBehaviour {
     public void Missile1() {
 
         PlayerPrefs.SetInt("Missile", 1);
-        priviewsAndCoins();
+        showPreviews();
     }
 
     public void Missile2() {
@@ -178,7 +178,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("MissileBuy2", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Missile", 2);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -191,7 +191,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("MissileBuy3", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Missile", 3);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -203,7 +203,7 @@ public class mainUi : MonoBehaviour {
 
         // Car 1 is always selectable. Cars 2 to 10 go through dc with their own pair of arguments.
         PlayerPrefs.SetInt("Vehicle", 1);
-        priviewsAndCoins();
+        showPreviews();
     }
 
     public void Car2() {
@@ -211,7 +211,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy2", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 2);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -224,7 +224,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy3", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 3);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -237,7 +237,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy4", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 4);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -250,7 +250,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy5", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 5);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -263,7 +263,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy6", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 6);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -276,7 +276,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy7", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 7);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -289,7 +289,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy8", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 8);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -302,7 +302,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy9", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 9);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -315,7 +315,7 @@ public class mainUi : MonoBehaviour {
         if (PlayerPrefs.GetString("CarBuy10", "NotBuy").Equals("Buy")) {
 
             PlayerPrefs.SetInt("Vehicle", 10);
-            priviewsAndCoins();
+            showPreviews();
         }
         else {
 
@@ -435,7 +435,7 @@ public class mainUi : MonoBehaviour {
     }
 
     /**********************************************************/
-    private void priviewsAndCoins() {
+    private void showPreviews() {
 
         // Index k shows sprite k-1, e.g. Vehicle 3 uses carImages[2]. A stored value outside the
         // array leaves the preview sprite unchanged.
