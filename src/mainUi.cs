@@ -48,8 +48,7 @@ public class mainUi : MonoBehaviour {
 
     void Awake() {
 
-        // Sound is treated as on unless the stored value is exactly "On"'s opposite. A missing key
-        // counts as "On".
+        // Sound is on only when the stored value is exactly "On". A missing key counts as "On".
         if (PlayerPrefs.GetString("Sound", "On").Equals("On")) {
 
             backgroundTrack.Play();
